@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataTable;
 
 /// <summary>
 /// Static helpers over the "task" table and the saved "Achievement" records; the shared static
