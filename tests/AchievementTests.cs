@@ -23,12 +23,12 @@ public class AchievementTests
         AchievementModel.SetAchievementVal(2, "best_score", 300);
         Assert.Equal(900, AchievementModel.GetAchievement("2"));
 
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        AchievementModel.SetAchievementVal(2, "other", 5);
-        AchievementModel.SetAchievementVal(4, "other", 5);
-        Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
-        Assert.Contains("注意 成就表填错了", log.ToString());
+        string log = Scene.Output(() =>
+        {
+            AchievementModel.SetAchievementVal(2, "other", 5);
+            AchievementModel.SetAchievementVal(4, "other", 5);
+        });
+        Assert.Contains("注意 成就表填错了", log);
         Assert.Equal(0, AchievementModel.GetAchievementVal("other"));
         Assert.Equal(0, AchievementModel.GetAchievement(4));
 

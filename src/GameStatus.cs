@@ -1,0 +1,12 @@
+/// <summary>
+/// The playing status: entering it builds level curr_lv. This is the program's start.
+/// </summary>
+public class GameStatus : IApplicationStatus
+{
+    public static int curr_lv = 1;
+
+    public override void OnEnterStatus()
+    {
+        BoxManager.GetInstance().CreateLevel(curr_lv);
+    }
+}
