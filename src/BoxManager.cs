@@ -101,6 +101,13 @@ public class BoxManager
         box.y = to;
     }
 
+    //关卡目标物的位置：第 i 个目标在棋盘上方一行、左起第 i 格
+    public Vector3 GetCubsPos(int key)
+    {
+        int i = System.Array.IndexOf(level.GetIntArray("goals"), key);
+        return all_back_box[i, maph - 1].transform.position + new Vector3(0, all_back_box[i, maph - 1].Height, 0);
+    }
+
     public string GetBoxStyle4Back(int x, int y)
     {
         return level.GetStringArray("style")[y * mapw + x];

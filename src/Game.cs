@@ -35,13 +35,17 @@ public class Game
         {
             return;
         }
+        int score = 0;
         foreach (Box box in group)
         {
+            score += box.Data.GetInt("score");
             box.Die();
             manager.all_box[box.x, box.y] = null;
             manager.lay_square.DestroyItem(box);
         }
         manager.Fall();
+        Vector3 position = manager.all_back_box[int.Parse(xy[0]), int.Parse(xy[1])].transform.position;
+        UIManager.OpenUIWindow<ShowTextWindow>().PlayShowNumAnim(score, position, Vector3.one);
     }
 
     //上下左右相连且ID相同的格子
