@@ -1,5 +1,5 @@
 /// <summary>
-/// The playing status: entering it builds level curr_lv. This is the program's start.
+/// The playing status: entering it builds level curr_lv and opens the shop bar. This is the program's start.
 /// </summary>
 public class GameStatus : IApplicationStatus
 {
@@ -8,5 +8,6 @@ public class GameStatus : IApplicationStatus
     public override void OnEnterStatus()
     {
         BoxManager.GetInstance().CreateLevel(curr_lv);
+        UIManager.OpenUIWindow<ShopBarWindow>();
     }
 }

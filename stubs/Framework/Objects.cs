@@ -173,3 +173,27 @@ public static class ApplicationStatusManager
         current.OnEnterStatus();
     }
 }
+
+public delegate void EventHandle(params object[] args);
+
+public static class GlobalEvent
+{
+    static readonly Dictionary<Enum, List<EventHandle>> handles = new Dictionary<Enum, List<EventHandle>>();
+
+    public static void AddEvent(Enum type, EventHandle handle)
+    {
+        if (!handles.ContainsKey(type)) handles[type] = new List<EventHandle>();
+        handles[type].Add(handle);
+    }
+
+    public static void RemoveEvent(Enum type, EventHandle handle)
+    {
+        if (handles.ContainsKey(type)) handles[type].Remove(handle);
+    }
+
+    public static void DispatchEvent(Enum type, params object[] args)
+    {
+        if (handles.ContainsKey(type))
+            foreach (EventHandle handle in handles[type].ToArray()) handle(args);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The level information window.
+/// </summary>
+public class LevelInformationWindow : UIWindowBase
+{
+}
