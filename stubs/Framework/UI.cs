@@ -130,7 +130,7 @@ public static class UIManager
         windows[typeof(T)] = window;
         window.OnInit();
         window.OnOpen();
-        window.StartCoroutine(window.EnterAnim((w, callBack, objs) => callBack?.Invoke(w, objs), null));
+        window.StartCoroutine(window.EnterAnim((w, callBack, objs) => { }, null));
         return window;
     }
 

@@ -12,10 +12,9 @@ namespace UnityEngine
         public string name;
         internal bool destroyed;
 
-        public static void Destroy(Object o)
+        public static void Destroy(GameObject go)
         {
-            GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            go?.DestroyTree();
+            go.DestroyTree();
         }
     }
 
@@ -54,8 +53,6 @@ namespace UnityEngine
             return c;
         }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-
         public T GetComponent<T>() where T : class
         {
             foreach (Component c in components)
@@ -83,8 +80,7 @@ namespace UnityEngine
             foreach (Transform child in new List<Transform>(transform.children))
                 child.gameObject.DestroyTree();
             destroyed = true;
-            transform.parent = null;
-            roots.Remove(this);
+            transform.SetParent(null);
         }
     }
 
@@ -141,11 +137,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Vector3 localEulerAngles;
 
-        public Transform parent
-        {
-            get { return _parent; }
-            set { SetParent(value); }
-        }
+        public Transform parent { get { return _parent; } }
 
         public void SetParent(Transform value)
         {
@@ -191,11 +183,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, name = texture.name };
+            return new Sprite { name = texture.name };
         }
     }
 
