@@ -27,9 +27,11 @@ public class Game
     public void BoxClick(InputUIOnClickEvent e)
     {
         string[] xy = e.m_pram.Split('|');
+        int x = int.Parse(xy[0]);
+        int y = int.Parse(xy[1]);
         BoxManager manager = BoxManager.GetInstance();
         List<Box> group = new List<Box>();
-        FindGroup(manager.all_box[int.Parse(xy[0]), int.Parse(xy[1])], group);
+        FindGroup(manager.all_box[x, y], group);
         // A lone box stays; a group of two or more clears and the column refills.
         if (group.Count < 2)
         {
@@ -44,8 +46,7 @@ public class Game
             manager.lay_square.DestroyItem(box);
         }
         manager.Fall();
-        Vector3 position = manager.all_back_box[int.Parse(xy[0]), int.Parse(xy[1])].transform.position;
-        UIManager.OpenUIWindow<ShowTextWindow>().PlayShowNumAnim(score, position, Vector3.one);
+        UIManager.OpenUIWindow<ShowTextWindow>().PlayShowNumAnim(score, manager.all_back_box[x, y].transform.position, Vector3.one);
     }
 
     //上下左右相连且ID相同的格子
