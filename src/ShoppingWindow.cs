@@ -226,9 +226,9 @@ private	void ShowShopBar()
             l_item.SetActive("img_pop", l_data.GetInt("item") > c_minPropsItemID);
 
             AnimSystem.UguiAlpha(l_item.gameObject, alphaTo: 1f, duration: 0.1f);
-            // Maps row id to its position in l_datas. This counts rows skipped above, so it can
-            // differ from the item's place on screen. A repeated id would throw here.
-            l_idToIdx.Add(l_id, i);
+            // Maps row id to the item's place on screen (rows skipped above are not counted). A
+            // repeated id would throw here.
+            l_idToIdx.Add(l_id, l_idToIdx.Count);
         }
 
 

@@ -70,7 +70,9 @@ public class ShopTests
     [Fact]
     public void TabsListTheirPagesTypeZeroRowsAndScrollToTheChosenRow()
     {
+        ShoppingWindow.set_shop_id = 34;
         OpenFromBar("btn_gem");
+        Assert.Equal(294f, shop.GetScrollRect("lay_items").content.anchoredPosition.y);
         UIBase[] items = Items();
         Assert.Equal(2, items.Length);
         Assert.Equal(new[] { "60", "6" }, new[] { Text(items[0], "txt_shop_num"), Text(items[0], "txt_cny") });
