@@ -483,7 +483,7 @@ public class Box : UIBase
         // The start height comes from the source row, so cells spawned above the board fall in
         // from a staggered height.
         Vector3 posTo = new Vector3(to_box.transform.localPosition.x, 1200 + 100 * (move_from_y - maxLines), to_box.transform.localPosition.z);
-        Vector3 posToTrue = to_box.transform.localPosition + new Vector3(0, 0, 0);
+        Vector3 posToTrue = to_box.transform.localPosition;
 
         object[] args = new object[]
         {
@@ -639,7 +639,7 @@ public class Box : UIBase
 			// cells should pass one.
 			GameObject particalObj = GameObjectManager.CreateGameObjectByPool(particalName, box.GetGameObject("lay_front_eff"));
             GameObjectManager.DestroyGameObjectByPool(particalObj, 2);
-            ((RectTransform) particalObj.GetComponent<RectTransform>()).localPosition = Vector3.zero;
+            particalObj.GetComponent<RectTransform>().localPosition = Vector3.zero;
             particalObj.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
             particalObj.transform.localScale = Vector3.one;
 		}
@@ -658,7 +658,7 @@ public class Box : UIBase
             // Kept in holdFX so OnUIDestroy can return it to the pool.
             holdFX = GameObjectManager.CreateGameObjectByPool(holdFXStr, box.GetGameObject("lay_back_eff"));
 
-            ((RectTransform)holdFX.GetComponent<RectTransform>()).localPosition = Vector3.zero;
+            holdFX.GetComponent<RectTransform>().localPosition = Vector3.zero;
             holdFX.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
             holdFX.transform.localScale = Vector3.one;
         }
