@@ -127,7 +127,7 @@ public class ShowTextWindow : UIWindowBase
 
         //创建实例并理解播放动作
         Texture2D setTexture = ResourceManager.Load(legendData.m_icon) as Texture2D;
-        Sprite texture = Sprite.Create(setTexture, new Rect(0, 0, setTexture.width, setTexture.height), Vector2.one * 0.5f);
+        Sprite sprite = Sprite.Create(setTexture, new Rect(0, 0, setTexture.width, setTexture.height), Vector2.one * 0.5f);
 
         Box box = BoxManager.GetInstance().all_back_box[boxDatas.X, boxDatas.Y];
         Vector3 fromPos = box.transform.position;
@@ -136,9 +136,9 @@ public class ShowTextWindow : UIWindowBase
         GameObject go = GameObjectManager.CreateGameObjectByPool(c_constShowTextureName, go_showTexturePos);
         go.transform.localScale = Vector3.one;
         SpriteRenderer gosp = go.GetComponentInChildren<SpriteRenderer>();
-        gosp.sprite = texture;
+        gosp.sprite = sprite;
         // Draws the icon above layer 11; the extra "_0" layer below uses 13 so it sits on top.
-        gosp.sortingOrder = 11 + 1;
+        gosp.sortingOrder = c_gameUIWindowOrder + 1;
 
         //播放动作
         PlayShowTextureAnim(go, fromPos, toPos, time);
@@ -151,13 +151,13 @@ public class ShowTextWindow : UIWindowBase
 			Texture2D setTexture_0 = ResourceManager.Load(legendData.m_icon + "_0") as Texture2D;
 			// The rect uses the first texture's size, so both textures must have the same
 			// dimensions.
-			Sprite texture_0 = Sprite.Create(setTexture_0, new Rect(0, 0, setTexture.width, setTexture.height), Vector2.one * 0.5f);
+			Sprite sprite_0 = Sprite.Create(setTexture_0, new Rect(0, 0, setTexture.width, setTexture.height), Vector2.one * 0.5f);
 
 			GameObject go_0 = GameObjectManager.CreateGameObjectByPool(c_constShowTextureName, go_showTexturePos);
 			go_0.transform.localScale = Vector3.one;
 			SpriteRenderer gosp_0 = go_0.GetComponentInChildren<SpriteRenderer>();
-			gosp_0.sprite = texture_0;
-			gosp_0.sortingOrder = 11 + 2;
+			gosp_0.sprite = sprite_0;
+			gosp_0.sortingOrder = c_gameUIWindowOrder + 2;
 
 			//播放动作
 			PlayShowTextureAnim(go_0, fromPos, toPos, time);
