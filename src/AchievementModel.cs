@@ -48,15 +48,15 @@ public class AchievementModel
             // Example: with func_arg "3" and records {a:"3", b:"1", c:"3"}, the count returned is
             // 2.
             RecordTable RDtable = RecordManager.GetData(FuncLoadName);
-            int ReturnArray = 0;
+            int matchCount = 0;
             foreach (var key in RDtable.Keys)
             {
                 if(RDtable[key].GetString() == AchievementData.GetString("func_arg"))
                 {
-                    ReturnArray++;
+                    matchCount++;
                 }
             }
-            return ReturnArray;
+            return matchCount;
         }
         else
         {
