@@ -334,9 +334,8 @@ private	void ShowShopBar()
 	    bool limitPower = l_power == 99999;
 	    SetActive("txt_time", !limitPower);
 	    SetActive("txt_power_num", !limitPower);
-        SetActive("img_limited", l_power == 99999);
-        string text = l_power.ToString();
-        SetText("txt_power_num", text);
+        SetActive("img_limited", limitPower);
+        SetText("txt_power_num", l_power.ToString());
 	}
 
 	void Btn_close(InputUIOnClickEvent inputEvent)
